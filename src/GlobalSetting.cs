@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GlobalSetting : Singleton<GlobalSetting>
+{
+    /// <summary>
+    /// Saved and restored by GlobalSaveMgr as settingSort.
+    /// </summary>
+    public int pulilsSort = 0;
+}
