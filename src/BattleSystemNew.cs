@@ -1,4 +1,5 @@
 using Script.Tools;
+using CodingSeb.ExpressionEvaluator;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -27,7 +27,7 @@ public class GlobalStoreMgr : Singleton<GlobalStoreMgr>
     /// </summary>
     public void loadResources(){
         //加载静态数据类
-        GlobalUiMgr.Instance.StorehouseJs.preloadScript = Resources.Load<Script.Scene.Preload>("Scriptable/Inventory/preload");
+        GlobalUiMgr.Instance.StorehouseJs.preloadScript = Resources.Load<Preload>("Scriptable/Inventory/preload");
         foreach(Item i in GlobalUiMgr.Instance.StorehouseJs.preloadScript.preloadList){
             preloadDic.Add(i.name,i);
         }

@@ -1,0 +1,21 @@
+// The player (stand-in for Unity's player): loads the view named as the argument (default Main),
+// runs its first frame, then answers the commands typed on standard input.
+using System;
+
+namespace Player
+{
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            Console.OutputEncoding = System.Text.Encoding.UTF8;
+            var player = Commands.Load(args.Length > 0 ? args[0] : "Main");
+            string line;
+            while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            {
+                var answer = player.Run(line);
+                if (answer != "") Console.WriteLine(answer);
+            }
+        }
+    }
+}
