@@ -112,6 +112,8 @@ public class BattleSystemQuick : MonoBehaviour
     {
         // testFight reloads here and SetupBattle reloads again, so the log is cleared either way.
         reload();
+        // A test fight has no result to hand on, and must not run the last fight's callback.
+        fightResult = data => { };
         transform.parent.gameObject.SetActive(true);
         this.player = player;
         this.enemy = enemy;

@@ -53,9 +53,8 @@ public class EventHappen
             foreach (var rId in g.pupils)
             {
                 Role r = Singleton<GlobalDataMgr>.Instance.roleIndex[rId];
-                // Relate -= value with value = -10 adds 10 to Relate, while the message shows
-                // "-10". The amount is applied and displayed with the same variable.
-                r.Relate -= value;
+                // The amount is applied and displayed with the same variable.
+                r.Relate += value;
             }
 
             string addText = "<" + g.name + "> 对内蛊惑弟子，导致该门派弟子对本门好感度下降" + value;
@@ -143,13 +142,12 @@ public class EventHappen
 				Singleton<GlobalUiMgr>.Instance.showEvent (4, addText);
 				break;
 			case 6:
-				// Grade index 1–3. It reads danyaoPinJie for the item list and danyaoInfo for the
-				// text, so both tables must have entries 1–3.
+				// Grade index 1–3 of danyaoPinJie; the message names the pill given.
 				int pjIdx = UnityEngine.Random.Range (1, 4);
 				string[] arr = Singleton<GlobalDataMgr>.Instance.danyaoPinJie[pjIdx];
 				int dIdx = UnityEngine.Random.Range (0, arr.Length);
 				Singleton<GlobalStoreMgr>.Instance.AddItem (arr [dIdx], 1, 1);
-				addText = "<" + g.name + ">送来了丹药 " + Singleton<GlobalDataMgr>.Instance.danyaoInfo [pjIdx];
+				addText = "<" + g.name + ">送来了丹药 " + arr [dIdx];
 				Singleton<GlobalUiMgr>.Instance.showEvent (4, addText);
 				break;
 			case 7:

@@ -35,6 +35,7 @@ namespace Player
             switch (parts[0])
             {
                 case "look":
+                    if (!target.activeInHierarchy) return arg + " is not shown";
                     var text = new StringBuilder();
                     Look(target.transform, 0, text);
                     return text.ToString().TrimEnd();
