@@ -112,6 +112,9 @@ namespace Player
                     case Toggle toggle:
                         line += toggle.isOn ? " [toggle on]" : " [toggle off]";
                         break;
+                    case Image image:
+                        line += " [fill " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) + "]";
+                        break;
                     case Slider slider:
                         line += " [slider " + slider.value.ToString("0.00", CultureInfo.InvariantCulture) + "]";
                         break;
