@@ -42,7 +42,7 @@ public class EquipItem : Item
                     symbol = " +";
                 }
                 float num = (o.value-1)*100;
-                desString = o.getTypeName()+symbol+((int)num)+"%";
+                desString = o.getTypeName()+symbol+Mathf.RoundToInt(num)+"%";
 
             }else{
                 if(o.value > 0){
@@ -51,7 +51,7 @@ public class EquipItem : Item
                 if(o.value > 1){
                     desString = o.getTypeName()+symbol+o.value;
                 }else{
-                    desString = o.getTypeName()+symbol+((int)(o.value*100))+"%";
+                    desString = o.getTypeName()+symbol+Mathf.RoundToInt(o.value*100)+"%";
                 }
             }
             desStr.Add(desString);

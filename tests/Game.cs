@@ -24,6 +24,9 @@ public static class Game
         FirstWelcome = Player.Run("look Welcome(Clone)");
     }
 
+    /// <summary>Loads the game, once, for tests that read its data before driving it.</summary>
+    public static void Start() { }
+
     public static string Run(string line) => Player.Run(line);
 
     public static string Look(string path) => Player.Run("look " + path);

@@ -8,6 +8,8 @@ using Xunit;
 /// <summary>The duel view and the components made for views the project does not hold.</summary>
 public class ViewTests
 {
+    public ViewTests() => Game.Start();
+
     [Fact]
     public void Job17_the_duel_view_runs_skills_by_cast_time()
     {

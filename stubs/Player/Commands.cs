@@ -1,6 +1,7 @@
 // The player's command layer: look, click, type, pick, slide and wait on a loaded view.
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -27,10 +28,18 @@ namespace Player
         {
             var parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0) return "";
+            if (!"look click type pick slide wait".Split(' ').Contains(parts[0]))
+                return "unknown command " + parts[0] + " (look, click, type, pick, slide, wait, quit)";
             var arg = parts.Length > 1 ? parts[1] : "";
+            if (parts[0] == "wait")
+            {
+                if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds)) return "usage: wait SECONDS";
+                for (int i = (int)Math.Round(seconds / Time.deltaTime); i > 0; i--) PlayerLoop.Step();
+                return "";
+            }
+            if (parts[0] != "look" && parts.Length < 2) return "usage: " + parts[0] + " PATH";
             var target = Find(arg);
-            if (parts[0] != "wait" && parts[0] != "look" && parts.Length < 2) return "usage: " + parts[0] + " PATH";
-            if (parts[0] != "wait" && target == null) return "no object at " + arg;
+            if (target == null) return "no object at " + arg;
             var rest = parts.Length > 2 ? parts[2] : "";
             switch (parts[0])
             {
@@ -61,17 +70,11 @@ namespace Player
                     if (dropdown == null || !int.TryParse(rest, out var option)) return "usage: pick DROPDOWN N";
                     dropdown.value = option;
                     return arg + ": " + dropdown.options[dropdown.value].text;
-                case "slide":
+                default: // slide
                     var slider = target.GetComponent<Slider>();
                     if (slider == null || !float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out var x)) return "usage: slide SLIDER X";
                     slider.value = slider.minValue + x * (slider.maxValue - slider.minValue);
                     return "";
-                case "wait":
-                    if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds)) return "usage: wait SECONDS";
-                    for (int i = (int)Math.Round(seconds / Time.deltaTime); i > 0; i--) PlayerLoop.Step();
-                    return "";
-                default:
-                    return "unknown command " + parts[0] + " (look, click, type, pick, slide, wait, quit)";
             }
         }
 
