@@ -12,6 +12,7 @@ public class DaDian : BaseUI
         gameObject.SetActive(!gameObject.activeSelf);
         if (gameObject.activeSelf)
         {
+            reloadSelf();
         }
     }
     public void showZhangMen()
@@ -73,7 +74,7 @@ public class DaDian : BaseUI
         }
 
         var zhangMen = transform.Find("zhangMen");
-        zhangMen.Find("Text").GetComponent<Text>().text = ins.roleIndex[ins.gangs[1].master].name;
+        zhangMen.Find("Text").GetComponent<Text>().text = ins.gangs[1].getMasterRole()?.name;
 
         var jiCheng = transform.Find("jiCheng");
         var jiChengId = Singleton<GlobalDataMgr>.Instance.commonInt["work8"];
