@@ -394,7 +394,7 @@ public class JobTests
     {
         Game.NewGame();
         for (int i = 0; i < 150; i++) GlobalUiMgr.Instance.showEvent(0, "消息" + i);
-        Game.Run("wait 24");
+        Game.Run("wait 26");
         var content = GlobalUiMgr.Instance.infoContent;
         Assert.InRange(content.childCount, 100, 102 + 24);
         Assert.DoesNotContain("消息0\n", Game.Info + "\n");

@@ -79,7 +79,8 @@ public class ViewTests
 
         Game.Run("wait 0.02");
         bool backWhenBlocked = rotation.CardBack.gameObject.activeSelf && !rotation.CardFront.gameObject.activeSelf;
-        box.transform.position = new Vector3(5, 0, 0);
+        // Behind the face point the box is past the end of the ray.
+        box.transform.position = new Vector3(0, 0, 3);
         Game.Run("wait 0.02");
         bool frontWhenClear = rotation.CardFront.gameObject.activeSelf && !rotation.CardBack.gameObject.activeSelf;
         foreach (var go in new[] { camera.gameObject, card, box, rotation.CardFront.gameObject, rotation.CardBack.gameObject, rotation.targetFacePoint.gameObject })

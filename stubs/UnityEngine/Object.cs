@@ -18,11 +18,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object
         {
             if (original is GameObject go) return (T)(Object)Cloner.Clone(go);
-            if (original is Component c)
-            {
-                var copy = Cloner.Clone(c.gameObject);
-                return (T)(Object)copy.components[c.gameObject.components.IndexOf(c)];
-            }
             return (T)original.MemberwiseClone();
         }
 
