@@ -368,6 +368,10 @@ public class JobTests
         Game.Run("click " + Game.Row("pupils(Clone)", elder) + "/renMing");
         Assert.Contains("凤凰", Game.Look("BattlePanel(Clone)/Enemy/name"));
         Assert.Contains("【" + elder.name + "】战败", Game.Info);
+
+        Game.Run("click BasePanel/build/World/test/addRole");
+        Assert.Contains(Data.gangs[1].pupils, id => Data.roleIndex[id].name == "马老师");
+        Assert.Equal("BasePanel/build/World is not shown", Game.Look("BasePanel/build/World"));
     }
 
     [Fact]
