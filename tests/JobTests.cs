@@ -378,6 +378,7 @@ public class JobTests
     public void Job15_a_fight_is_logged_and_replayed_from_the_info_list()
     {
         Game.NewGame();
+        Game.Run("click BasePanel/build/BtnGroup/Button1");
         Game.Run("click BasePanel/build/BtnGroup/Button6");
         Game.Run("click BasePanel/build/World/test/testFight");
         var log = Game.Look("BattlePanel(Clone)/BattleLog");
