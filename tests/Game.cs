@@ -57,6 +57,14 @@ public static class Game
         set => GlobalDataMgr.Instance.commonInt["lingShi"] = value;
     }
 
+    /// <summary>Opens a building's tab; the tab shown last has its button disabled, so another
+    /// tab is opened first.</summary>
+    public static void Building(int tab)
+    {
+        Run("click BasePanel/build/BtnGroup/Button" + (tab == 1 ? 2 : 1));
+        Run("click BasePanel/build/BtnGroup/Button" + tab);
+    }
+
     /// <summary>The path of the role's row in a Pupils view's list as last drawn.</summary>
     public static string Row(string view, Role r) =>
         view + "/scroll/Viewport/Content/#" + GlobalDataMgr.Instance.tempRoleList.IndexOf(r);

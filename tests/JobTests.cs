@@ -337,7 +337,7 @@ public class JobTests
     {
         Game.NewGame();
         var elder = Game.AddDisciple();
-        Game.Run("click BasePanel/build/BtnGroup/Button1");
+        Game.Building(1);
         Game.Stones = 10000;
         Game.Run("click BasePanel/build/DaDian/Zhangmen/up");
         Assert.Equal((2, 200, 0), (Data.commonInt["daDianLv"], Data.commonInt["people"], Game.Stones));
@@ -348,20 +348,20 @@ public class JobTests
         Assert.Contains(elder.name, Game.Look("BasePanel/build/DaDian/Zhangmen/jiCheng"));
         Assert.Contains("升级消耗：40000灵石", Game.Look("BasePanel/build/DaDian/Zhangmen/up"));
 
-        Game.Run("click BasePanel/build/BtnGroup/Button2");
+        Game.Building(2);
         Game.Run("click BasePanel/build/FuMo/guDing/add");
         Assert.Equal(101, Data.commonInt["lingKuang"]);
         Game.Run("wait 0.02");
         Assert.Contains("灵石产量：+101/月", Game.Look("BasePanel/build/FuMo/guDing/chanliang"));
 
-        Game.Run("click BasePanel/build/BtnGroup/Button4");
+        Game.Building(4);
         Game.Run("pick BasePanel/build/QiFang/select/Dropdown 3");
         Assert.Contains("请先将大殿等级升到3级", Game.Look("Tip(Clone)/alert"));
         Game.Run("pick BasePanel/build/QiFang/select/Dropdown 2");
         Assert.Equal(1, Data.commonInt["danType"]);
         Assert.Contains("传功丹", Game.Look("BasePanel/build/QiFang/select/gain"));
 
-        Game.Run("click BasePanel/build/BtnGroup/Button6");
+        Game.Building(6);
         Game.Run("wait 0.02");
         Assert.Contains("凤凰", Game.Look("BasePanel/build/World/shenshou/name"));
         Game.Run("click BasePanel/build/World/shenshou/Button");
@@ -378,8 +378,7 @@ public class JobTests
     public void Job15_a_fight_is_logged_and_replayed_from_the_info_list()
     {
         Game.NewGame();
-        Game.Run("click BasePanel/build/BtnGroup/Button1");
-        Game.Run("click BasePanel/build/BtnGroup/Button6");
+        Game.Building(6);
         Game.Run("click BasePanel/build/World/test/testFight");
         var log = Game.Look("BattlePanel(Clone)/BattleLog");
         Assert.Contains("测试员", Game.Look("BattlePanel(Clone)/Player/name"));

@@ -189,11 +189,11 @@ public class RuleTests
         Game.Run("click BasePanel/Menu/recruit");
         Game.Run("click pupils(Clone)/scroll/Viewport/Content/#0/renMing");
         Game.Run("click pupils(Clone)/scroll/Viewport/Content/#0/renMing");
-        Game.Run("click BasePanel/build/BtnGroup/Button2");
+        Game.Building(2);
         Game.Run("slide BasePanel/build/FuMo/guDing/Slider 0.5");
-        Game.Run("click BasePanel/build/BtnGroup/Button3");
+        Game.Building(3);
         Game.Run("slide BasePanel/build/FuMo/guDing/Slider 0.5");
-        Game.Run("click BasePanel/build/BtnGroup/Button4");
+        Game.Building(4);
         Game.Run("slide BasePanel/build/QiFang/guDing/Slider 0.5");
         Game.Run("pick BasePanel/build/QiFang/select/Dropdown 1");
         // A month is 2 s as Time.deltaTime sums it: 101 steps of 0.02.
