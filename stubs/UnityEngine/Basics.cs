@@ -12,7 +12,6 @@ namespace UnityEngine
         public float r, g, b, a;
         public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white => new Color(1, 1, 1);
-        public static Color black => new Color(0, 0, 0);
         public static Color red => new Color(1, 0, 0);
         public static Color green => new Color(0, 1, 0);
         public static Color cyan => new Color(0, 1, 1);
@@ -69,7 +68,6 @@ namespace UnityEngine
     {
         /// <summary>One frame is one fixed step.</summary>
         public static float deltaTime => 0.02f;
-        public static float time;
     }
 
     public static class Screen

@@ -26,8 +26,6 @@ namespace UnityEngine
         {
             if (obj != null) PlayerLoop.destroyQueue.Add(obj);
         }
-
-        public override string ToString() => name;
     }
 
     public class ScriptableObject : Object
@@ -40,8 +38,6 @@ namespace UnityEngine
         bool m_Active = true;
         internal bool destroyed;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, true) { }
 
         /// <summary>inScene is false for the templates that Resources loads.</summary>
@@ -53,7 +49,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get; }
-        public GameObject gameObject => this;
         public bool activeSelf => m_Active;
         public bool activeInHierarchy => m_Active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
@@ -149,7 +144,6 @@ namespace UnityEngine
                 co.wait -= Time.deltaTime;
                 if (co.wait <= 0 && !co.MoveNext()) coroutines.Remove(co);
             }
-            Time.time += Time.deltaTime;
             foreach (var obj in destroyQueue)
             {
                 if (obj is GameObject go)
