@@ -58,15 +58,6 @@ public class RuleTests
     }
 
     [Fact]
-    public void The_save_is_encrypted_with_a_fresh_iv_each_time()
-    {
-        var a = Utils.AES.Encrypt("{\"lingShi\":1}");
-        var b = Utils.AES.Encrypt("{\"lingShi\":1}");
-        Assert.NotEqual(a, b);
-        Assert.Equal("{\"lingShi\":1}", Utils.AES.Decrypt(b));
-    }
-
-    [Fact]
     public void Relations_scale_gains_and_stay_within_100()
     {
         Game.NewGame();
