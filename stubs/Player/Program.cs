@@ -9,7 +9,9 @@ namespace Player
         public static void Main(string[] args)
         {
             Console.OutputEncoding = System.Text.Encoding.UTF8;
-            var player = Commands.Load(args.Length > 0 ? args[0] : "Main");
+            var view = args.Length > 0 ? args[0] : "Main";
+            var player = Commands.Load(view);
+            Console.WriteLine(view + " is running; commands: look [PATH], click PATH, type PATH TEXT, pick PATH N, slide PATH X, wait SECONDS, quit");
             string line;
             while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
             {
