@@ -232,6 +232,7 @@ public class JobTests
     {
         Game.NewGame();
         var fighter = Game.AddDisciple();
+        Data.roleIndex[1].teXing.Remove("交际花");
         GlobalUiMgr.Instance.menpaiJs.show(Data.gangs[2]);
         Game.Stones = 0;
         Game.Run("click Menpai(Clone)/caozuo/zhengYu");

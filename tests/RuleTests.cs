@@ -63,6 +63,7 @@ public class RuleTests
         Game.NewGame();
         var gang = Data.gangs[2];
         Data.gangs[1].comeFrom = "无忧谷";
+        Data.roleIndex[1].teXing.Remove("交际花");
         gang.changeWaiJiao(10);
         Assert.Equal(15, gang.waiJiao);
         gang.changeWaiJiao(-10);
@@ -178,8 +179,7 @@ public class RuleTests
         int mark = Game.Log.ToString().Length;
         Game.NewGame();
         Game.Run("click BasePanel/Menu/recruit");
-        Game.Run("click pupils(Clone)/scroll/Viewport/Content/#0/renMing");
-        Game.Run("click pupils(Clone)/scroll/Viewport/Content/#0/renMing");
+        for (int i = 0; i < 4; i++) Game.Run("click pupils(Clone)/scroll/Viewport/Content/#0/renMing");
         Game.Building(2);
         Game.Run("slide BasePanel/build/FuMo/guDing/Slider 0.5");
         Game.Building(3);
