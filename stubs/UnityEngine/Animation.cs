@@ -37,11 +37,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         /// <summary>The first active camera of the scene.</summary>
-        public static Camera main => PlayerLoop.roots.SelectMany(r => Descendants(r.transform))
-            .Select(t => t.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.isActiveAndEnabled);
-
-        static IEnumerable<Transform> Descendants(Transform t) =>
-            new[] { t }.Concat(t.Cast<Transform>().SelectMany(Descendants));
+        public static Camera main => PlayerLoop.Active<Camera>().FirstOrDefault(c => c.enabled);
     }
 
     /// <summary>A box of the given size around the object's position plus center.</summary>
@@ -65,23 +61,19 @@ namespace UnityEngine
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance)
         {
             var hits = new List<RaycastHit>();
-            foreach (var root in PlayerLoop.roots.ToList())
-                foreach (var c in Colliders(root.transform))
-                {
-                    if (!c.enabled || !c.gameObject.activeInHierarchy) continue;
-                    var min = c.transform.position + c.center - c.size * 0.5f;
-                    var max = c.transform.position + c.center + c.size * 0.5f;
-                    float near = 0, far = maxDistance;
-                    if (Slab(origin.x, direction.x, min.x, max.x, ref near, ref far)
-                        && Slab(origin.y, direction.y, min.y, max.y, ref near, ref far)
-                        && Slab(origin.z, direction.z, min.z, max.z, ref near, ref far))
-                        hits.Add(new RaycastHit { collider = c, distance = near });
-                }
+            foreach (var c in PlayerLoop.Active<Collider>())
+            {
+                if (!c.enabled) continue;
+                var min = c.transform.position + c.center - c.size * 0.5f;
+                var max = c.transform.position + c.center + c.size * 0.5f;
+                float near = 0, far = maxDistance;
+                if (Slab(origin.x, direction.x, min.x, max.x, ref near, ref far)
+                    && Slab(origin.y, direction.y, min.y, max.y, ref near, ref far)
+                    && Slab(origin.z, direction.z, min.z, max.z, ref near, ref far))
+                    hits.Add(new RaycastHit { collider = c, distance = near });
+            }
             return hits.ToArray();
         }
-
-        static IEnumerable<Collider> Colliders(Transform t) =>
-            t.gameObject.components.OfType<Collider>().Concat(t.Cast<Transform>().SelectMany(Colliders));
 
         static bool Slab(float o, float d, float min, float max, ref float near, ref float far)
         {

@@ -159,7 +159,7 @@ namespace UnityEngine
 
         static void Run(string message)
         {
-            foreach (var b in Behaviours().ToList())
+            foreach (var b in Active<MonoBehaviour>().ToList())
             {
                 if (!b.isActiveAndEnabled) continue;
                 if (!b.started)
@@ -171,7 +171,8 @@ namespace UnityEngine
             }
         }
 
-        static IEnumerable<MonoBehaviour> Behaviours()
+        /// <summary>The components of type T on the scene's objects that are active in the hierarchy.</summary>
+        internal static IEnumerable<T> Active<T>()
         {
             var stack = new Stack<Transform>(roots.Select(r => r.transform).Reverse());
             while (stack.Count > 0)
@@ -179,7 +180,7 @@ namespace UnityEngine
                 var t = stack.Pop();
                 if (!t.gameObject.activeSelf) continue;
                 foreach (var c in t.gameObject.components)
-                    if (c is MonoBehaviour m) yield return m;
+                    if (c is T found) yield return found;
                 for (int i = t.childCount - 1; i >= 0; i--) stack.Push(t.GetChild(i));
             }
         }
