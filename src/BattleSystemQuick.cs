@@ -73,6 +73,7 @@ public class BattleSystemQuick : MonoBehaviour
     public FightResult fightResult;
 
     private BattleSkill pause;
+    private BattleSkill enemyPause;
     private BattleSkill hitback;
     private BattleSkill selfBoom;
     private bool isCri;
@@ -144,7 +145,7 @@ public class BattleSystemQuick : MonoBehaviour
     {
         if (isEnd) return;
         // A stalled or disabled unit skips its turn and nothing is logged.
-        if (curSkill == pause || !_battleLogic.canMove(orignUnit)) return;
+        if (curSkill == pause || curSkill == enemyPause || !_battleLogic.canMove(orignUnit)) return;
         var uiColor = orignUnit.isPlayer ? "#33a3dc" : "red";
         var log = "<color=" + uiColor + ">【" + orignUnit.unitName + "】</color>";
         var comboStr = curSkill.curComboTime > 1 ? "第" + curSkill.curComboTime + "次" : "";
@@ -489,7 +490,7 @@ public class BattleSystemQuick : MonoBehaviour
                 rate < curSkill.comboRate)
             {
                 curSkill.curComboTime++;
-                curSkill.ReleaseTime = curSkill.comboInterval;
+                curSkill.CurReleaseTime = curSkill.comboInterval;
                 return curSkill;
             }
 
@@ -563,6 +564,7 @@ public class BattleSystemQuick : MonoBehaviour
         //战斗逻辑
         _battleLogic = Singleton<BattleLogic>.Instance;
         pause = new BattleSkill(Resources.Load<RoleSkill>("Scriptable/Role/Skill/停顿"));
+        enemyPause = new BattleSkill(Resources.Load<RoleSkill>("Scriptable/Role/Skill/停顿"));
         hitback = new BattleSkill(Resources.Load<RoleSkill>("Scriptable/Role/Skill/反击"));
         selfBoom = new BattleSkill(Resources.Load<RoleSkill>("Scriptable/Role/Skill/自爆"));
         playerUnit.Load(player);
@@ -755,7 +757,7 @@ public class BattleSystemQuick : MonoBehaviour
                             _curPlaySkill = GetSkill(ref _playerSkillList, _curPlaySkill);
                             // The suppressed side is stalled by a pause lasting 1 to 3 time units
                             // instead of casting.
-                            _curEnemySkill = GetSkill(pause, timeOffset);
+                            _curEnemySkill = GetSkill(enemyPause, timeOffset);
                         }
                         else
                         {
@@ -772,12 +774,12 @@ public class BattleSystemQuick : MonoBehaviour
                         if (damageA <= damageB)
                         {
                             _curPlaySkill = GetSkill(pause, _curPlaySkill.ReleaseTime + timeOffset);
-                            _curPlaySkill = GetSkill(pause, _curEnemySkill.ReleaseTime);
+                            _curEnemySkill = GetSkill(enemyPause, _curEnemySkill.ReleaseTime);
                         }
                         else
                         {
                             _curPlaySkill = GetSkill(pause, _curPlaySkill.ReleaseTime);
-                            _curPlaySkill = GetSkill(pause, _curEnemySkill.ReleaseTime + timeOffset);
+                            _curEnemySkill = GetSkill(enemyPause, _curEnemySkill.ReleaseTime + timeOffset);
                         }
                     }
                     else
@@ -820,7 +822,7 @@ public class BattleSystemQuick : MonoBehaviour
 
 
                         _curPlaySkill = GetSkill(pause, _curPlaySkill.ReleaseTime);
-                        _curPlaySkill = GetSkill(pause, _curEnemySkill.ReleaseTime);
+                        _curEnemySkill = GetSkill(enemyPause, _curEnemySkill.ReleaseTime);
                     }
                 }
                 else

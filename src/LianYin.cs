@@ -121,6 +121,7 @@ public class LianYin : MonoBehaviour
             else if (type == 6)
             {
                 if (role1.master > 0) continue;
+                if (role1 == shifu) continue;
                 items.Add(role1);
             }
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Script.Battle;
 using UnityEngine;
 using UnityEngine.UI;
@@ -171,6 +172,37 @@ public class RuleTests
             Assert.Contains("击败了", Game.Look("BattlePanel(Clone)/BattleLog"));
         }
         foreach (var boss in Store.preloadBoss.Values) boss.grade = Data.bossData.levels[boss.bossId];
+    }
+
+    [Fact]
+    public void Combo_hits_keep_the_skills_cast_time()
+    {
+        Game.NewGame();
+        var role = Game.AddDisciple();
+        role.skills = new List<string> { "混元天功" };
+        var skill = Resources.Load<RoleSkill>("Scriptable/Role/Skill/混元天功");
+        skill.comboRate = 1;
+        var battle = GlobalUiMgr.Instance.battleJs;
+        battle.testFight(role, Game.AddDisciple());
+        skill.comboRate = 0.5f;
+        Assert.Contains("第2次", Game.Look("BattlePanel(Clone)/BattleLog"));
+        var list = (List<BattleSkill>)typeof(BattleSystemQuick)
+            .GetField("_playerSkillList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(battle);
+        Assert.Equal(skill.ReleaseTime, list.Single(s => s.Name == "混元天功").ReleaseTime);
+    }
+
+    [Fact]
+    public void The_pupil_list_leaves_out_the_chosen_master()
+    {
+        Game.NewGame();
+        var master = Game.AddDisciple();
+        var pupil = Game.AddDisciple();
+        Game.Run("click BasePanel/Menu/master");
+        Game.Run("click LianYin(Clone)/BaiShi/boy");
+        Game.Run("click " + Game.Row("pupils(Clone)", master) + "/renMing");
+        Game.Run("click LianYin(Clone)/BaiShi/girl");
+        Assert.DoesNotContain(master, GlobalDataMgr.Instance.tempRoleList);
+        Assert.Contains(pupil, GlobalDataMgr.Instance.tempRoleList);
     }
 
     [Fact]
