@@ -722,7 +722,7 @@ public class BattleSystemQuick : MonoBehaviour
             {
                 //同时释放
                 if (Math.Abs(_curPlaySkill.CurReleaseTime - _curEnemySkill.CurReleaseTime) < 0.8 && _curPlaySkill != pause &&
-                    _curEnemySkill != pause && _curPlaySkill.type == SkillTypes.伤害 &&
+                    _curEnemySkill != enemyPause && _curPlaySkill.type == SkillTypes.伤害 &&
                     _curEnemySkill.type == SkillTypes.伤害)
                 {
                     // 双方都是攻击技能 比较攻击伤害 伤害大的压制对方
