@@ -76,8 +76,7 @@ public class BattleSystemNew : MonoBehaviour
             }
             else //都有技能
             {
-                // On a tie in cast time, only the higher-damage skill is cast, yet both sides draw
-                // a new skill.
+                // On a tie in cast time both skills are cast, the higher-damage one first.
                 if (_curPlaySkill.CurReleaseTime == _curEnemySkill.CurReleaseTime)//释放时间一致，同时释放
                 {
                     releasTime = _curPlaySkill.CurReleaseTime; 
@@ -87,10 +86,12 @@ public class BattleSystemNew : MonoBehaviour
                     if (pDamage > eDamage)
                     {
                         actionSkill(playerUnit, enemyUnit, _curPlaySkill);
+                        actionSkill(enemyUnit, playerUnit, _curEnemySkill);
                     }
                     else
                     {
                         actionSkill(enemyUnit, playerUnit, _curEnemySkill);
+                        actionSkill(playerUnit, enemyUnit, _curPlaySkill);
                     }
                     
                     _curPlaySkill = GetSkill(ref _playerSkillList);
@@ -308,8 +309,9 @@ public class BattleSystemNew : MonoBehaviour
         // Scales the raw value by the target's defence. For example, raw 20 with def 10 gives
         // (400-20)/30, about 12.7, which becomes 12.
         res = ((res * res) - res) / (targetUnit.def + res);
-        // A negative result is floored at zero damage, and the cast to int truncates.
-        if (res < 0) res = 0;
+        // A negative or undefined (0/0) result is floored at zero damage, and the cast to int
+        // truncates.
+        if (!(res >= 0)) res = 0;
         return (int)res;
     }
 }

@@ -223,7 +223,7 @@ public class BattleSystemQuick : MonoBehaviour
                     {
                         // Reflected damage is capped so it leaves the attacker at 1 HP when it
                         // would otherwise kill; reflection alone never ends the fight.
-                        if (orignUnit.currentHP < backDamage)
+                        if (orignUnit.currentHP <= backDamage)
                             backDamage = orignUnit.currentHP - 1;
                         orignUnit.TakeDamage(backDamage);
                         fantanStr = ",受到<color=red>" + backDamage + "</color>反弹伤害";
@@ -459,13 +459,12 @@ public class BattleSystemQuick : MonoBehaviour
 
     private void convertLingQi(UnitQuick xi, UnitQuick ta)
     {
-        // Half of the opponent's missing HP becomes spiritual energy, though the message shows the
-        // full amount.
+        // Half of the opponent's missing HP becomes spiritual energy, and the message shows it.
         var xiao = ta.maxHP - ta.currentHP;
         xi.soul.lingqi += xiao / 2;
         if (xi.soul.SuoShu == 1)
         {
-            var log = "【" + xi.soul.name + "】转化了灵气 +" + xiao;
+            var log = "【" + xi.soul.name + "】转化了灵气 +" + xiao / 2;
             Singleton<GlobalUiMgr>.Instance.showEvent(0, log, false);
         }
     }
@@ -477,9 +476,8 @@ public class BattleSystemQuick : MonoBehaviour
     /// <returns></returns>
     private BattleSkill GetSkill(ref List<BattleSkill> skillList, BattleSkill curSkill)
     {
-        // Which side acts is found by comparing against the current player skill, so the caller
-        // must pass that side's current skill.
-        var from = curSkill == _curPlaySkill ? playerUnit : enemyUnit;
+        // Which side acts is found from the skill list passed in.
+        var from = skillList == _playerSkillList ? playerUnit : enemyUnit;
         if (!_battleLogic.canMove(from)) return null;
         if (curSkill != null)
         {
@@ -515,7 +513,7 @@ public class BattleSystemQuick : MonoBehaviour
         }
 
         if (maxMun == 0) return null;
-        temp = validSkill[Random.Range(0, maxMun - 1)];
+        temp = validSkill[Random.Range(0, maxMun)];
         // Removed and re-added so the chosen skill moves to the end of the list.
         skillList.Remove(temp);
         if (temp.Cooldown == 0)
@@ -786,20 +784,17 @@ public class BattleSystemQuick : MonoBehaviour
                     {
                         //大爆炸
                         var totalDamage = (int)((damageA + damageB) * 1.5);
-                        playerUnit.TakeDamage(totalDamage);
-                        enemyUnit.TakeDamage(totalDamage);
                         BattleLog.text += "产生了大爆炸，";
 
-                        // These HP checks run after the explosion damage was already applied once
-                        // above.
-                        if (totalDamage > playerUnit.currentHP && totalDamage > enemyUnit.currentHP)
+                        // The HP checks run before the explosion damage is applied.
+                        if (totalDamage >= playerUnit.currentHP && totalDamage >= enemyUnit.currentHP)
                         {
                             BattleLog.text += "产生了大爆炸，双方受到了<color=red><size=40>致命伤害</size></color>\n";
                             // When both would die, each is left at 1 HP so the duel goes on.
                             playerUnit.currentHP = 1;
                             enemyUnit.currentHP = 1;
                         }
-                        else if (totalDamage > playerUnit.currentHP && totalDamage < enemyUnit.currentHP)
+                        else if (totalDamage >= playerUnit.currentHP && totalDamage < enemyUnit.currentHP)
                         {
                             playerUnit.TakeDamage(totalDamage);
                             enemyUnit.TakeDamage(totalDamage);
@@ -807,7 +802,7 @@ public class BattleSystemQuick : MonoBehaviour
                             isEnd = true;
                             processEnd(enemyUnit, playerUnit);
                         }
-                        else if (totalDamage < playerUnit.currentHP && totalDamage > enemyUnit.currentHP)
+                        else if (totalDamage < playerUnit.currentHP && totalDamage >= enemyUnit.currentHP)
                         {
                             playerUnit.TakeDamage(totalDamage);
                             enemyUnit.TakeDamage(totalDamage);
@@ -817,6 +812,8 @@ public class BattleSystemQuick : MonoBehaviour
                         }
                         else
                         {
+                            playerUnit.TakeDamage(totalDamage);
+                            enemyUnit.TakeDamage(totalDamage);
                             BattleLog.text += "双方受到了<color=red>" + totalDamage + "</color>伤害\n";
                         }
 

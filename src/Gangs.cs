@@ -159,10 +159,10 @@ public class Gangs
         if (r.work == 9)
         {
 
-            // 先从客串掌门里获取人选
+            // 先从客串掌门里获取人选 (only the player's sect has one)
             int sr = Singleton<GlobalDataMgr>.Instance.commonInt["work8"];
             Role newMaster = null;
-            if (sr > 0)
+            if (sr > 0 && id == 1)
             {
                 newMaster = Singleton<GlobalDataMgr>.Instance.roleIndex[sr];
             }

@@ -283,7 +283,7 @@ public class Menpai : BaseUI
     {
         // Resources scale with the square of grade/3 plus 200 per leftover grade and a base of
         // 200. Example: grade 7 gives 2*2*1000 + 1*200 + 200 = 4400.
-        int value = t.grade / 3 * t.grade/3 * 1000 + (t.grade % 3) * 200 + 200;
+        int value = (t.grade / 3) * (t.grade / 3) * 1000 + (t.grade % 3) * 200 + 200;
         return value;
     }
     private void gainZiYuan(Role t)

@@ -395,10 +395,11 @@ public class Pupils : BaseUI
             nav.Find("work").GetComponent<Text>().text = "人数";
             nav.Find("age").GetComponent<Text>().text = "友好度";
 
-            // Gang 0 is removed after sorting, and at most 8 sects are shown because the loop
-            // stops when j goes past 7.
+            // Gang 0 and the children's gang -1 are removed after sorting, and at most 8 sects are
+            // shown because the loop stops when j goes past 7.
             var gangsDict = (from o in GlobalDataMgr.Instance.gangs orderby o.Value.getZhanLi(true) descending select o).ToDictionary(p => p.Key, o => o.Value);
             gangsDict.Remove(0);
+            gangsDict.Remove(-1);
 
             int j = 0;
             foreach (var item in gangsDict)

@@ -115,6 +115,9 @@ public class Role
         //灵根
         createLinggen();
 
+        // 0 or 1. Elsewhere 1 is treated as male, and in the pairing screen 0 fills the girl slot.
+        // Rolled before the traits, some of which are for men only.
+        gender = UnityEngine.Random.Range(0, 2);
         //特性
         addTexing();
         // Base lifespan is 51..59, since Random.Range with ints excludes the upper bound. Gear and
@@ -125,8 +128,6 @@ public class Role
         age = 18 + UnityEngine.Random.Range(1, 7);
         initZiZhi();
 
-        // 0 or 1. Elsewhere 1 is treated as male, and in the pairing screen 0 fills the girl slot.
-        gender = UnityEngine.Random.Range(0, 2);
         name = Singleton<Tool>.Instance.getRandName(gender);
 
     }
@@ -459,8 +460,8 @@ public class Role
                 "大乘前期",
                 "大乘中期",
                 "大乘后期"};
-        // Passing curGrade overwrites the role's own grade, not just the text shown.
-        if (curGrade != -1) grade = curGrade;
+        // curGrade names another grade to show; the role's own grade is left as it is.
+        int grade = curGrade != -1 ? curGrade : this.grade;
         // Star level goes up every three grades: grades 1-3 give 0, 4-6 give 1.
         int starLv = (grade - 1) / 3;
         if (starLv < 0) starLv = 0;
@@ -800,9 +801,10 @@ public class Role
         jiacheng += laozu.getCommontArr(new string[] { "慈眉善目", "冷漠" });
         jiacheng += getCommontValue("白眼狼");
         // The sect master's traits and this role's 白眼狼 scale the gain as a percentage. The value
-        // is capped at 100 here with no floor.
+        // is kept within -100..100, as Relate keeps it.
         relate += v * (100 + jiacheng) / 100;
         if (relate > 100) relate = 100;
+        if (relate < -100) relate = -100;
     }
     /// <summary>
     /// Applies in turn equipment, traits and passive skills whose attribute type matches. Multiply

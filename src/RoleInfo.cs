@@ -445,6 +445,7 @@ public class RoleInfo : BaseUI
         {
           tudi.gameObject.SetActive(true);
           tudi.Find("Text").GetComponent<Text>().text = "仙逝";
+          tudi.GetComponent<RelateItem>().role = null;
         }
       }
     }
@@ -632,7 +633,7 @@ public class RoleInfo : BaseUI
 
   /// <summary>
   /// Cycles through tempRoleList with wraparound in both directions. Roles are matched by name, so
-  /// duplicate names pick the last match. If the current name is absent, next stays null.
+  /// duplicate names pick the last match. If the current name is absent, the view stays as it is.
   /// </summary>
   public void next(string type = "next")
   {
@@ -671,6 +672,6 @@ public class RoleInfo : BaseUI
       }
       count++;
     }
-    show(next);
+    if (next != null) show(next);
   }
 }

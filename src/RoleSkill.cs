@@ -70,6 +70,7 @@ public class ObjectAttribute {
     /// Codes group by range: 1–6 are element bonuses, 51–56 the matching resistances (bonus + 50),
     /// 101+ combat, 201+ character and 301+ special effects.
     /// </summary>
+    [ValueDropdown("TypeTree")]
     public int type;
     public OperatorStr operatorStr;
     public float value;
@@ -118,6 +119,7 @@ public class ObjectAttribute {
             {315,"斩杀"},
             {316,"自爆"},
             {317,"坚韧"},
+            {318,"诅咒"},
         };
         if(dic.ContainsKey(type)){
             return dic[type];
@@ -128,7 +130,6 @@ public class ObjectAttribute {
     /// <summary>
     /// Editor dropdown of the same codes, grouped by category path.
     /// </summary>
-    [ValueDropdown("TypeTree")]
     public System.Collections.IEnumerable TypeTree = new ValueDropdownList<int>()
     {
         { "属性加成/水", 1 }, 

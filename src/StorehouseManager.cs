@@ -210,16 +210,16 @@ public class StorehouseManager : BaseUI
     public void useItem(){
         if (choosedItem == null)
             return;
-        if (useType == 2)
+        if (useType == 1 || useType == 2)
         {
         
-            // Giving equipment: a disciple is picked through the callback, which reads
-            // choosedItem. The item must stay selected until then.
+            // Giving a pill or equipment: a disciple is picked through the callback, which reads
+            // choosedItem. The item must stay selected until then. Only equipment is worn.
             Singleton<GlobalUiMgr>.Instance.pupilsJs.showItemUse(delegate (Role r)
             {
-                r.equip = choosedItem.name;
+                if (useType == 2) r.equip = choosedItem.name;
                 r.addRelate(5);
-                Singleton<GlobalStoreMgr>.Instance.removeItem(choosedItem.name,2,1);
+                Singleton<GlobalStoreMgr>.Instance.removeItem(choosedItem.name,useType,1);
                 choosedItem =null;
                 itemDes.text ="";
                 itemName.text = "";

@@ -4,8 +4,7 @@ using UnityEngine.UI;
 public class Tips : MonoBehaviour
 {
     /// <summary>
-    /// Callback run by clickYes; each show call replaces it, and showSkill and showEquip keep the
-    /// previous one.
+    /// Callback run by clickYes; each show call replaces it, and showSkill and showEquip clear it.
     /// </summary>
     public delegate void selectYes();
     public selectYes playSelect;
@@ -13,6 +12,7 @@ public class Tips : MonoBehaviour
     public void showSkill(string name)
     {
         // Only one section is visible at a time, and the root is activated here as well.
+        this.playSelect = null;
         clearAll();
         var skill = this.transform.Find("skill");
         skill.gameObject.SetActive(true);
@@ -28,6 +28,7 @@ public class Tips : MonoBehaviour
     }
     public void showEquip(string name)
     {
+        this.playSelect = null;
         clearAll();
         var equip = this.transform.Find("equip");
         equip.gameObject.SetActive(true);

@@ -41,13 +41,14 @@ public static class Game
         Run("click Welcome(Clone)/go");
     }
 
-    /// <summary>A new disciple of the player's sect, accepted as Pupils.showNew accepts one.</summary>
-    public static Role AddDisciple()
+    /// <summary>A new disciple of the player's sect (or of the sect named), accepted as
+    /// Pupils.showNew accepts one.</summary>
+    public static Role AddDisciple(int gang = 1)
     {
         var r = new Role();
         r.initData();
         GlobalDataMgr.Instance.setRoleId(r);
-        GlobalDataMgr.Instance.gangs[1].join(r);
+        GlobalDataMgr.Instance.gangs[gang].join(r);
         return r;
     }
 

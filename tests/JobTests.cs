@@ -134,6 +134,21 @@ public class JobTests
         Game.Run("click Info(Clone)/base/danyao");
         Assert.Equal((lingqi + 150, maxAge + 5, tupo + 5), (r.lingqi, r.maxAge, r.getTupo()));
         Assert.Equal(1, Store.getItemNum(1, "聚灵丹"));
+
+        // A friend from another sect is not in the list that next walks: the view stays on it.
+        var friend = Game.AddDisciple(3);
+        r.friends.Add(friend.id);
+        Game.Run("click Info(Clone)/tabs/relates");
+        Game.Run("wait 0.02");
+        Game.Run("click Info(Clone)/relates/haoyou1");
+        int mark = Game.Log.ToString().Length;
+        Game.Run("click Info(Clone)/base/next");
+        Game.Run("wait 0.02");
+        Assert.Contains(friend.name, Game.Look("Info(Clone)/base/name"));
+        Assert.DoesNotContain("Exception", Game.LogSince(mark));
+        Game.Run("click " + Game.Row("pupils(Clone)", r) + "/name");
+        Game.Run("wait 0.02");
+
         Game.Run("click Info(Clone)/base/Toggle");
         Assert.True(r.autoXumin);
 
@@ -184,10 +199,7 @@ public class JobTests
         Game.NewGame();
         var loyal = Game.AddDisciple();
         loyal.Relate = 50;
-        var friend = new Role();
-        friend.initData();
-        Data.setRoleId(friend);
-        Data.gangs[3].join(friend);
+        var friend = Game.AddDisciple(3);
         loyal.friends.Add(friend.id);
 
         Game.Run("click BasePanel/Menu/recruit");
@@ -202,10 +214,7 @@ public class JobTests
         Assert.Equal(-20, Data.gangs[3].waiJiao);
         Assert.True(Game.Stones < 1000000);
 
-        var child = new Role();
-        child.initData();
-        Data.setRoleId(child);
-        Data.gangs[-1].join(child);
+        var child = Game.AddDisciple(-1);
         Game.Run("click pupils(Clone)/menu/child");
         Assert.Equal(new[] { child }, Data.tempRoleList);
     }
@@ -269,6 +278,9 @@ public class JobTests
         Assert.Contains("name: 聚灵丹", Game.Look("StoreHouse(Clone)/ItemList/Panel/List/#0"));
         Game.Run("click StoreHouse(Clone)/ItemList/Panel/List/#0");
         Assert.Contains("聚灵丹 1阶", Game.Look("StoreHouse(Clone)/DetailPannel/name"));
+        Game.Run("click StoreHouse(Clone)/DetailPannel/buy");
+        Game.Run("click " + Game.Row("pupils(Clone)", r) + "/renMing");
+        Assert.Equal(1, Store.getItemNum(1, "聚灵丹"));
 
         Game.Run("click StoreHouse(Clone)/TabPannel/equip");
         Game.Run("click StoreHouse(Clone)/ItemList/Panel/List/#0");

@@ -122,6 +122,64 @@ public class RuleTests
     }
 
     [Fact]
+    public void Each_unit_holds_its_own_state_and_state_crit_counts()
+    {
+        Game.NewGame();
+        UnitQuick Fighter()
+        {
+            var role = Game.AddDisciple();
+            role.teXing.Clear();
+            var unit = new UnitQuick();
+            unit.Load(role);
+            return unit;
+        }
+        var (a, b) = (Fighter(), Fighter());
+        var log = new GameObject("log").AddComponent<Text>();
+        var logic = BattleLogic.Instance;
+        var burn = Store.preloadState["灼烧"];
+        var skill = new BattleSkill(Resources.Load<RoleSkill>("Scriptable/Role/Skill/攻击"));
+        skill.StateRate = new List<StateRate> { new StateRate { State = burn, rate = 1 } };
+        logic.isAttachState(skill, a, b);
+        logic.isAttachState(skill, b, a);
+        logic.updateState(a, 1, log);
+        Assert.Equal(burn.Duration, b.state.Single().CurDuration);
+        logic.isAttachState(skill, b, a);
+        Assert.Equal(2 * burn.Duration - 1, a.state.Single().CurDuration);
+        Object.Destroy(log.gameObject);
+
+        a.cri = 0;
+        var keen = new BattleState();
+        keen.Attribute.Add(new ObjectAttribute { type = 104, operatorStr = OperatorStr.加, value = 1 });
+        a.state.Add(keen);
+        Assert.True(logic.isCritical(a, b, skill));
+    }
+
+    [Fact]
+    public void Men_only_traits_go_to_men()
+    {
+        Game.NewGame();
+        Data.commonInt["month"] = 121;
+        var roles = Enumerable.Range(0, 600).Select(_ => { var r = new Role(); r.initData(); return r; }).ToList();
+        var rolled = roles.Where(r => r.teXing.Contains("快男") || r.teXing.Contains("持久")).ToList();
+        Assert.NotEmpty(rolled);
+        Assert.All(rolled, r => Assert.Equal(1, r.gender));
+    }
+
+    [Fact]
+    public void Another_sects_master_is_followed_by_its_own_disciple()
+    {
+        Game.NewGame();
+        var successor = Game.AddDisciple();
+        Game.Building(1);
+        Game.Run("click BasePanel/build/DaDian/Zhangmen/jiCheng");
+        Game.Run("click " + Game.Row("pupils(Clone)", successor) + "/renMing");
+        var heir = Game.AddDisciple(2);
+        Data.roleIndex[Data.gangs[2].master].dead();
+        Assert.Equal((heir.id, 9), (Data.gangs[2].master, heir.work));
+        Assert.Equal((successor.id, 8), (Data.commonInt["work8"], successor.work));
+    }
+
+    [Fact]
     public void Unit_attributes_fold_gear_traits_and_passive_skills_only()
     {
         Game.NewGame();
@@ -150,6 +208,7 @@ public class RuleTests
             Assert.All(role.skills.Select(s => Store.preloadSkill[s]), s =>
                 Assert.True((s.Element == SkillElement.土 || s.Element == SkillElement.无) && s.ItemRarity >= 2));
         }
+        Assert.Contains("炼气前期", role.getJingJie(1));
         Assert.Equal(21, role.grade);
     }
 

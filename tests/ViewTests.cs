@@ -13,8 +13,11 @@ public class ViewTests
     [Fact]
     public void Job17_the_duel_view_runs_skills_by_cast_time()
     {
-        var duel = Commands.Load("Battle");
         int mark = Game.Log.ToString().Length;
+        var duel = Commands.Load("Battle");
+        // Both open with 攻击 (cast time 3); the tie casts both, the enemy's 55 against def 20
+        // giving (55*55-55)/(20+55) = 39.
+        Assert.Contains("[HUD] Player -39", Game.LogSince(mark));
         var skills = new HashSet<string>();
         for (int i = 0; i < 10; i++)
         {

@@ -31,7 +31,7 @@ namespace Script.Battle
         {
             float cri = 0;
             cri = orignUnit.setStateUp(104, orignUnit.cri);
-            cri = targetUnit.setAttrUp(107, orignUnit.cri);
+            cri = targetUnit.setAttrUp(107, cri);
             cri = setSkillAttrUp(104, cri, curSkill);
             // The int Random.Range excludes its max, so the roll is 1..99; a cri of 0.25 crits on
             // rolls below 25, which is 24 of 99.
@@ -158,9 +158,10 @@ namespace Script.Battle
                 selectRate = Random.Range(0f, 1f);
                 if(selectRate < kvp.Value)
                 {
-                    // The key object itself is added to the target, not a copy.
-                    kvp.Key.CurDuration = kvp.Key.Duration;
-                    addState(target, kvp.Key);
+                    // The target gets its own copy, so each unit counts its duration alone.
+                    BattleState state = Object.Instantiate(kvp.Key);
+                    state.CurDuration = state.Duration;
+                    addState(target, state);
                     // Each applied state adds a leading comma; the result is empty if none
                     // applied.
                     additionStr += "," + kvp.Key.BattleLog;
