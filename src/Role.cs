@@ -411,23 +411,23 @@ public class Role
         foreach (var str in skills)
         {
             var skill = Singleton<GlobalStoreMgr>.Instance.preloadSkill[str];
-            if (!sameCheck.ContainsKey((int)skill.ItemRarity))
+            if (!sameCheck.ContainsKey(skill.ItemRarity))
             {
-                bai *= (((int)skill.ItemRarity) - 1) * 0.075 + 1;
-                sameCheck[(int)skill.ItemRarity] = 1;
+                bai *= (skill.ItemRarity - 1) * 0.075 + 1;
+                sameCheck[skill.ItemRarity] = 1;
             }
         }
         // Traits stack with no de-duplication by rarity.
         foreach (var str in teXing)
         {
             var feat = Singleton<GlobalStoreMgr>.Instance.preloadFeature[str];
-            bai *= (((int)feat.ItemRarity) - 1) * 0.075 + 1;
+            bai *= (feat.ItemRarity - 1) * 0.075 + 1;
 
         }
         if (!string.IsNullOrEmpty(equip))
         {
             var wpn = Singleton<GlobalStoreMgr>.Instance.preloadDic[equip];
-            bai *= (int)wpn.ItemRarity * 0.15 + 1;
+            bai *= wpn.ItemRarity * 0.15 + 1;
         }
         var jibenzhanli = Singleton<GlobalDataMgr>.Instance.baseZhanli[grade];
         // For example base 1000, attribute average 50 and multiplier 1.15 gives 1000*150/100*1.15
@@ -482,7 +482,7 @@ public class Role
         // wuXing, where wuXing/3 is integer division.
         decimal chuzhi = (baseShuxing * 7 + 10 + (decimal)System.Math.Pow((double)System.Math.Floor(baseShuxing / 3), 2) * 8) * (qili + 100) / 100 * (decimal)(wuXing / 3 + 100) / 100;
 
-        chuzhi = (decimal)(int)setAttrUp(101, (float)chuzhi);
+        chuzhi = (int)setAttrUp(101, (float)chuzhi);
         return System.Convert.ToInt32(chuzhi);
     }
 
@@ -494,7 +494,7 @@ public class Role
     {
         decimal baseShuxing = grade - 1;
         decimal chuzhi = (baseShuxing * 7 + 10 + (decimal)System.Math.Pow((double)System.Math.Floor(baseShuxing / 3), 2) * 8) * (tiZhi + 100) / 110 * (decimal)(wuXing / 2 + 100) / 100;
-        chuzhi = (decimal)(int)setAttrUp(102, (float)chuzhi);
+        chuzhi = (int)setAttrUp(102, (float)chuzhi);
         return System.Convert.ToInt32(chuzhi);
     }
     /// <summary>
@@ -505,7 +505,7 @@ public class Role
     {
         decimal baseShuxing = grade - 1;
         decimal chuzhi = (baseShuxing * 120 + 100 + (decimal)System.Math.Pow((double)System.Math.Floor(baseShuxing / 3), 2) * 80) * (tiZhi + 100) / 90 * (decimal)(wuXing / 4 + 100) / 100;
-        chuzhi = (decimal)(int)setAttrUp(103, (float)chuzhi);
+        chuzhi = (int)setAttrUp(103, (float)chuzhi);
 
         return System.Convert.ToInt32(chuzhi);
     }
@@ -632,7 +632,7 @@ public class Role
         // skills: zun 1, xuan 2.4, di 7, tian 16 out of 100, otherwise nothing is learned.
         float tian = grade * 8f / (skills.Count + 1);
         float di = grade * 3.5f / (skills.Count + 1);
-        double xuan = (double)grade / 2.5;
+        double xuan = grade / 2.5;
         double zun = (double)grade / 6;
         float rate = UnityEngine.Random.Range(0f, 100f);
         int lv = 0;
@@ -660,7 +660,7 @@ public class Role
                 if (skipList.Contains(pair.Key)) continue;
                 // A skill qualifies if its element matches one of the role's roots or is element
                 // 0, it has the rolled rarity, and it is not already known.
-                if ((lingGen.Contains(pair.Value.Element.ToString()) || (int)pair.Value.Element == 0) && (int)pair.Value.ItemRarity == lv && !skills.Contains(pair.Value.Name))
+                if ((lingGen.Contains(pair.Value.Element.ToString()) || (int)pair.Value.Element == 0) && pair.Value.ItemRarity == lv && !skills.Contains(pair.Value.Name))
                 {
                     cdIndex.Add(pair.Value);
                 }
@@ -672,7 +672,7 @@ public class Role
                 if (SuoShu == 1)
                 {
                     var skill = Singleton<GlobalStoreMgr>.Instance.preloadSkill[sname];
-                    var title = Singleton<GlobalDataMgr>.Instance.renderString(((UnityEngine.Object)skill).name, ((int)skill.ItemRarity));
+                    var title = Singleton<GlobalDataMgr>.Instance.renderString(skill.name, skill.ItemRarity);
                     string msg = "【" + name + "】 领悟了功法 " + title;
                     Singleton<GlobalUiMgr>.Instance.showEvent(3, msg);
                 }

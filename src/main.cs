@@ -315,7 +315,7 @@ public class main : MonoBehaviour
                
                 // Each disciple yields zhanli/10 beast cores by integer division, so a zhanli
                 // under 10 yields none.
-                int zhanli = (int)(r.getZhanLi());
+                int zhanli = r.getZhanLi();
                 caiLiao += zhanli/10;
            }
            if(r.age >= r.maxAge){

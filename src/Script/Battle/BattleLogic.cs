@@ -29,13 +29,12 @@ namespace Script.Battle
         // 获取暴击结果
         public bool isCritical(UnitQuick orignUnit, UnitQuick targetUnit, BattleSkill curSkill)
         {
-            float cri = 0;
-            cri = orignUnit.setStateUp(104, orignUnit.cri);
+            float cri = orignUnit.setStateUp(104, orignUnit.cri);
             cri = targetUnit.setAttrUp(107, cri);
             cri = setSkillAttrUp(104, cri, curSkill);
             // The int Random.Range excludes its max, so the roll is 1..99; a cri of 0.25 crits on
             // rolls below 25, which is 24 of 99.
-            bool cirtDamage = Random.Range(1, 100) < (cri - 0) * 100;
+            bool cirtDamage = Random.Range(1, 100) < cri * 100;
             return cirtDamage;
         }
 
