@@ -259,8 +259,7 @@ public class BattleSystemQuick : MonoBehaviour
         if (hp > 0 && Random.Range(0f, 1f) < _battleLogic.setSkillAttrUp((int)UnitStateStandard.补刀, 0, curSkill) &&
             curSkill.type == SkillTypes.伤害 && hp < targetUnit.maxHP * 0.2 && hp < orignUnit.atk * 10)
         {
-            var checkJianren = BattleLog;
-            checkJianren.text += "额外造成<color=red><size=40>" + hp + "</size></color>伤害,并将其斩杀\n";
+            BattleLog.text += "额外造成<color=red><size=40>" + hp + "</size></color>伤害,并将其斩杀\n";
             damage = targetUnit.currentHP;
         }
         else

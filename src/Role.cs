@@ -195,7 +195,8 @@ public class Role
         teXing = new List<string>();
         int i = 0;
         int lv = 6;
-        List<string> noRandL = new List<string>{
+        // 已包含的不计入加成
+        List<string> noRand = new List<string>{
             "灵脉嗅觉","玄龟血脉",//土
             "海之子",//水
             "风之子",//风
@@ -205,7 +206,6 @@ public class Role
             "快男","持久",
         };
 
-        var noRand = noRandL;// 已包含的不计入加成
         // Root-linked traits can only roll after month 120.
         if (Singleton<GlobalDataMgr>.Instance.commonInt["month"] > 120)
         {
