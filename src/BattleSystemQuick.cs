@@ -731,18 +731,18 @@ public class BattleSystemQuick : MonoBehaviour
                     int damageB = getDamage(enemyUnit, playerUnit, _curEnemySkill);
                     // When the enemy would deal 0, a ratio of 100 counts as overwhelming and
                     // forces a suppression result.
-                    float checkbb = 100;
+                    float damageRatio = 100;
                     if (damageB != 0)
                     {
-                        checkbb = (float)damageA / damageB;
+                        damageRatio = (float)damageA / damageB;
                     }
 
                     BattleLog.text += "<color=#78cdd1>法术碰撞</color>,";
-                    int checkMember = UnityEngine.Random.Range(1, 100);
+                    int clashRoll = UnityEngine.Random.Range(1, 100);
                     int timeOffset = UnityEngine.Random.Range(1, 4);
                     // A ratio under 0.5 or over 2 always suppresses; otherwise about 39% suppress,
                     // 30% cancel and 30% explode.
-                    if ((checkbb < 0.5f || checkbb > 2.0f) || checkMember < 40)
+                    if ((damageRatio < 0.5f || damageRatio > 2.0f) || clashRoll < 40)
                     {
                         BattleLog.text += _curPlaySkill.Name + "：" + damageA + "，" + _curEnemySkill.Name + "：" + damageB +
                                           "\n";
@@ -764,7 +764,7 @@ public class BattleSystemQuick : MonoBehaviour
                             _curEnemySkill = GetSkill(ref _enemySkillList, _curEnemySkill);
                         }
                     }
-                    else if (checkMember < 70)
+                    else if (clashRoll < 70)
                     {
                         BattleLog.text += "伤害被抵消了\n";
 

@@ -196,7 +196,7 @@ public class main : MonoBehaviour
             // In the first month of each year, the settlement for the year that just ended runs.
             if(mon == 1){
                 // 每年工作
-                oneMonth(year);
+                oneYear(year);
             }
 
             // 随机事件
@@ -251,9 +251,9 @@ public class main : MonoBehaviour
         
     }
     /// <summary>
-    /// Runs once a year, not once a month. Keeps only the newest 100 messages.
+    /// Runs once a year. Keeps only the newest 100 messages.
     /// </summary>
-    private void oneMonth(int year){
+    private void oneYear(int year){
         // 清空之前的消息
         destroyInfo(100);
         // Fires in years where year % reload == 1; with a reload of 5 that is years 1, 6 and 11.
@@ -374,10 +374,10 @@ public class main : MonoBehaviour
             Transform basePanel = transform.Find("BasePanel");
             Transform resource = basePanel.Find("Resources");
             resource.Find("pupil").GetComponent<Text>().text = Singleton<GlobalDataMgr>.Instance.gangs[1].pupils.Count.ToString();
-            Dictionary<string,int> ImportantRole = Singleton<GlobalDataMgr>.Instance.commonInt;
+            Dictionary<string,int> commonInt = Singleton<GlobalDataMgr>.Instance.commonInt;
             // Idle workers: total people minus those assigned to the five jobs.
-            int xianzhi = ImportantRole["people"] - ImportantRole["yaoShan"] - ImportantRole["lingKuang"] - ImportantRole["fuMo"] - ImportantRole["danFang"] - ImportantRole["qiFang"];
-            resource.Find("follower").GetComponent<Text>().text = ""+ImportantRole["people"];
+            int xianzhi = commonInt["people"] - commonInt["yaoShan"] - commonInt["lingKuang"] - commonInt["fuMo"] - commonInt["danFang"] - commonInt["qiFang"];
+            resource.Find("follower").GetComponent<Text>().text = ""+commonInt["people"];
             resource.Find("xianZhi").GetComponent<Text>().text = ""+xianzhi;
             resource.Find("caoYao").GetComponent<Text>().text = "草药:"+Singleton<GlobalDataMgr>.Instance.commonInt["caoYao"];
             resource.Find("lingShi").GetComponent<Text>().text = "灵石:"+Singleton<GlobalDataMgr>.Instance.commonInt["lingShi"];
