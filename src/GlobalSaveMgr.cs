@@ -22,7 +22,7 @@ public class GlobalSaveMgr : Singleton<GlobalSaveMgr>
         save.ItemList = GlobalStoreMgr.Instance.ItemList;
         save.equipList = GlobalStoreMgr.Instance.equipList;
         save.consumableList = GlobalStoreMgr.Instance.consumableList;
-        save.settingSort = GlobalSetting.Instance.pulilsSort;
+        save.settingSort = GlobalSetting.Instance.pupilsSort;
         save.levels = GlobalDataMgr.Instance.bossData.levels;
         save.leftTime = GlobalDataMgr.Instance.bossData.leftTime;
         save.CurBossId = GlobalDataMgr.Instance.bossData.CurBossId;
@@ -57,7 +57,7 @@ public class GlobalSaveMgr : Singleton<GlobalSaveMgr>
         GlobalStoreMgr.Instance.ItemList = save.ItemList;
         GlobalStoreMgr.Instance.equipList = save.equipList;
         GlobalStoreMgr.Instance.consumableList = save.consumableList;
-        GlobalSetting.Instance.pulilsSort = save.settingSort;
+        GlobalSetting.Instance.pupilsSort = save.settingSort;
         // The boss data is rebuilt from its saved parts, because only those parts are stored.
         GlobalDataMgr.Instance.bossData = new Script.Model.WorldBossData(save.levels,save.leftTime,save.CurBossId,save.defeated);
 

@@ -5,5 +5,5 @@ public class GlobalSetting : Singleton<GlobalSetting>
     /// <summary>
     /// Saved and restored by GlobalSaveMgr as settingSort.
     /// </summary>
-    public int pulilsSort = 0;
+    public int pupilsSort = 0;
 }

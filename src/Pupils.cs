@@ -15,7 +15,7 @@ public class Pupils : BaseUI
     private void Start()
     {
         if(dropdown != null)
-        dropdown.value = GlobalSetting.Instance.pulilsSort;
+        dropdown.value = GlobalSetting.Instance.pupilsSort;
     }
 
     public int getInviteValue(Role r)
@@ -255,7 +255,7 @@ public class Pupils : BaseUI
             list.Add(l);
         }
         // The list is sorted again in showItem, so this sort only matters if that changes.
-        sort(list, GlobalSetting.Instance.pulilsSort);
+        sort(list, GlobalSetting.Instance.pupilsSort);
 
         GlobalUiMgr.Instance.pupilsJs.showMgr(paramSet, list, sel);
     }
@@ -274,7 +274,7 @@ public class Pupils : BaseUI
         }
 
         // Sorting happens on every redraw, so changing the dropdown reorders the list in place.
-        sort(list, GlobalSetting.Instance.pulilsSort);
+        sort(list, GlobalSetting.Instance.pupilsSort);
         // tempRoleList records the order on screen so other code can match rows to roles.
         GlobalDataMgr.Instance.tempRoleList = new List<Role>();
 
@@ -311,7 +311,7 @@ public class Pupils : BaseUI
 
     public void chooseSort()
     {
-        GlobalSetting.Instance.pulilsSort = dropdown.value;
+        GlobalSetting.Instance.pupilsSort = dropdown.value;
         showItem();
     }
 
