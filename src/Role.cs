@@ -482,7 +482,7 @@ public class Role
         // wuXing, where wuXing/3 is integer division.
         decimal chuzhi = (baseShuxing * 7 + 10 + (decimal)System.Math.Pow((double)System.Math.Floor(baseShuxing / 3), 2) * 8) * (qili + 100) / 100 * (decimal)(wuXing / 3 + 100) / 100;
 
-        chuzhi = (int)setAttrUp(101, (float)chuzhi);
+        chuzhi = (int)setAttrUp((int)UnitStateStandard.攻击, (float)chuzhi);
         return System.Convert.ToInt32(chuzhi);
     }
 
@@ -494,7 +494,7 @@ public class Role
     {
         decimal baseShuxing = grade - 1;
         decimal chuzhi = (baseShuxing * 7 + 10 + (decimal)System.Math.Pow((double)System.Math.Floor(baseShuxing / 3), 2) * 8) * (tiZhi + 100) / 110 * (decimal)(wuXing / 2 + 100) / 100;
-        chuzhi = (int)setAttrUp(102, (float)chuzhi);
+        chuzhi = (int)setAttrUp((int)UnitStateStandard.防御, (float)chuzhi);
         return System.Convert.ToInt32(chuzhi);
     }
     /// <summary>
