@@ -111,9 +111,7 @@ public class Gangs
 
     public void renMing(Role r, int work)
     {
-        int type = work;
-
-        if (type == 9)
+        if (work == 9)
         {
             master = r.id;
         }

@@ -155,15 +155,14 @@ public class GlobalStoreMgr : Singleton<GlobalStoreMgr>
     public void adCallback(){
         GlobalUiMgr.Instance.changeTimeStatus(1);
         if(adItem==null)return;
-        var tempItem = adItem;
-        if(typeof(EquipItem) == tempItem.GetType()){
-            AddItem(tempItem.name,2,1);
+        if(typeof(EquipItem) == adItem.GetType()){
+            AddItem(adItem.name,2,1);
         }else{
-            AddItem(tempItem.name,1,1);
+            AddItem(adItem.name,1,1);
         }
-        removeItem(tempItem.name,3,1);
+        removeItem(adItem.name,3,1);
         GlobalUiMgr.Instance.StorehouseJs.show(3);
-        string info = "获得"+tempItem.name+"，已放入仓库";
+        string info = "获得"+adItem.name+"，已放入仓库";
         GlobalUiMgr.Instance.showEvent(3,info);
         adItem = null;
     }

@@ -43,7 +43,6 @@ public class PupilItem : MonoBehaviour
 
     private void baseShow()
     {
-        var r = role;
         gameObject.SetActive(true);
         transform.Find("name").Find("Text").GetComponent<Text>().text = role.name;
         transform.Find("grade").GetComponent<Text>().text = role.getJingJie();
