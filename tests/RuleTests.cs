@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The game's rules that the jobs rest on, and the data they read.</summary>
+/// <summary>The game's rules that play rests on, and the data they read.</summary>
 public class RuleTests
 {
     static GlobalDataMgr Data => GlobalDataMgr.Instance;

@@ -11,7 +11,7 @@ public class ViewTests
     public ViewTests() => Game.Start();
 
     [Fact]
-    public void Job17_the_duel_view_runs_skills_by_cast_time()
+    public void The_duel_view_runs_skills_by_cast_time()
     {
         int mark = Game.Log.ToString().Length;
         var duel = Commands.Load("Battle");
@@ -54,7 +54,7 @@ public class ViewTests
     }
 
     [Fact]
-    public void Job18_outlines_add_shadow_copies_before_the_text()
+    public void Outlines_add_shadow_copies_before_the_text()
     {
         var verts = Outlined<Outline8>();
         Assert.Equal(54, verts.Count);
@@ -67,7 +67,7 @@ public class ViewTests
     }
 
     [Fact]
-    public void Job18_card_shows_its_back_while_its_collider_blocks_the_view()
+    public void Card_shows_its_back_while_its_collider_blocks_the_view()
     {
         var camera = new GameObject("camera").AddComponent<Camera>();
         camera.transform.position = new Vector3(0, 0, -10);
@@ -95,7 +95,7 @@ public class ViewTests
     }
 
     [Fact]
-    public void Job18_battle_hud_shows_a_unit()
+    public void Battle_hud_shows_a_unit()
     {
         var go = new GameObject("hud");
         var hud = go.AddComponent<BattleHud>();

@@ -4,14 +4,14 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job of shared/jobs.md, driven as a player drives the game.</summary>
-public class JobTests
+/// <summary>What a player does in the game, driven as a player drives it.</summary>
+public class PlayTests
 {
     static GlobalDataMgr Data => GlobalDataMgr.Instance;
     static GlobalStoreMgr Store => GlobalStoreMgr.Instance;
 
     [Fact]
-    public void Job01_new_game_from_the_welcome_view()
+    public void New_game_from_the_welcome_view()
     {
         Assert.Contains("开始修仙", Game.FirstWelcome);
         Game.Run("click BasePanel/Menu/clear");
@@ -38,7 +38,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job02_months_pass_and_the_time_button_pauses()
+    public void Months_pass_and_the_time_button_pauses()
     {
         Game.NewGame();
         Game.Run("wait 4.1");
@@ -57,7 +57,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job03_save_load_clear_and_restart_into_the_save()
+    public void Save_load_clear_and_restart_into_the_save()
     {
         Game.NewGame();
         Game.Stones = 12345;
@@ -86,7 +86,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job04_recruit_accepts_an_applicant()
+    public void Recruit_accepts_an_applicant()
     {
         Game.NewGame();
         Game.Run("click BasePanel/Menu/recruit");
@@ -99,7 +99,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job05_disciples_sort_and_open_their_details()
+    public void Disciples_sort_and_open_their_details()
     {
         Game.NewGame();
         for (int i = 0; i < 3; i++) Game.AddDisciple();
@@ -116,7 +116,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job06_details_feed_pills_and_expel()
+    public void Details_feed_pills_and_expel()
     {
         Game.NewGame();
         var r = Game.AddDisciple();
@@ -158,7 +158,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job07_skills_learned_from_the_master_and_forgotten()
+    public void Skills_learned_from_the_master_and_forgotten()
     {
         Game.NewGame();
         var master = Game.AddDisciple();
@@ -194,7 +194,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_invite_a_friend_and_list_children()
+    public void Invite_a_friend_and_list_children()
     {
         Game.NewGame();
         var loyal = Game.AddDisciple();
@@ -220,7 +220,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job09_rankings_of_disciples_and_sects()
+    public void Rankings_of_disciples_and_sects()
     {
         Game.NewGame();
         Game.Run("click BasePanel/Menu/rank");
@@ -237,7 +237,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_another_sect_peace_raid_and_plunder()
+    public void Another_sect_peace_raid_and_plunder()
     {
         Game.NewGame();
         var fighter = Game.AddDisciple();
@@ -268,7 +268,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_storehouse_shows_items_and_gives_gear()
+    public void Storehouse_shows_items_and_gives_gear()
     {
         Game.NewGame();
         var r = Game.AddDisciple();
@@ -292,7 +292,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job12_market_goods_need_a_watched_reward_video()
+    public void Market_goods_need_a_watched_reward_video()
     {
         Game.NewGame();
         Game.Run("click BasePanel/Menu/market");
@@ -315,7 +315,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job13_marriage_and_apprenticeship()
+    public void Marriage_and_apprenticeship()
     {
         Game.NewGame();
         var boy = Game.AddDisciple();
@@ -346,7 +346,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job14_buildings_hall_mine_alchemy_and_world()
+    public void Buildings_hall_mine_alchemy_and_world()
     {
         Game.NewGame();
         var elder = Game.AddDisciple();
@@ -388,7 +388,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job15_a_fight_is_logged_and_replayed_from_the_info_list()
+    public void A_fight_is_logged_and_replayed_from_the_info_list()
     {
         Game.NewGame();
         Game.Building(6);
@@ -407,7 +407,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job16_the_info_list_keeps_the_newest_100_and_tips_confirm()
+    public void The_info_list_keeps_the_newest_100_and_tips_confirm()
     {
         Game.NewGame();
         for (int i = 0; i < 150; i++) GlobalUiMgr.Instance.showEvent(0, "消息" + i);
