@@ -64,9 +64,9 @@ public class Menpai : BaseUI
  
         Dictionary<string, int> jingjies = new Dictionary<string, int>();
 
-        foreach (int pupils in gangs.pupils)
+        foreach (int pupilId in gangs.pupils)
         {
-            Role r = Singleton<GlobalDataMgr>.Instance.getRole(pupils);
+            Role r = Singleton<GlobalDataMgr>.Instance.getRole(pupilId);
             if (r == null) continue;
 
             // Three grades make one stage: grades 1-3 give stage 0 and grade 4 gives stage 1.
@@ -130,7 +130,7 @@ public class Menpai : BaseUI
     {
         // Unpauses the game clock before the fights start.
         if (Singleton<GlobalDataMgr>.Instance.stopTime == true)
-            Singleton<GlobalUiMgr>.Instance.changeTimeStatus(1); ;
+            Singleton<GlobalUiMgr>.Instance.changeTimeStatus(1);
 
         Gangs player = Singleton<GlobalDataMgr>.Instance.gangs[1];
 
@@ -225,7 +225,7 @@ public class Menpai : BaseUI
     public void lueDuo()
     {
         if (Singleton<GlobalDataMgr>.Instance.stopTime == true)
-            Singleton<GlobalUiMgr>.Instance.changeTimeStatus(1); ;
+            Singleton<GlobalUiMgr>.Instance.changeTimeStatus(1);
         var fighters = gangs.getZhanShi(1, 0.6f);
 
         if (fighters.Count < 1)
