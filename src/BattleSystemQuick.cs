@@ -497,7 +497,7 @@ public class BattleSystemQuick : MonoBehaviour
         }
 
 
-        BattleSkill temp = null;
+        BattleSkill skill = null;
 
         var validSkill = new List<BattleSkill>();
         var maxMun = 0;
@@ -512,23 +512,23 @@ public class BattleSystemQuick : MonoBehaviour
         }
 
         if (maxMun == 0) return null;
-        temp = validSkill[Random.Range(0, maxMun)];
+        skill = validSkill[Random.Range(0, maxMun)];
         // Removed and re-added so the chosen skill moves to the end of the list.
-        skillList.Remove(temp);
-        if (temp.Cooldown == 0)
+        skillList.Remove(skill);
+        if (skill.Cooldown == 0)
         {
-            temp.CurCooldown = 0f;
+            skill.CurCooldown = 0f;
         }
         else
         {
             // Cooldown includes the cast and combo time, so a skill cannot come back off cooldown
             // while it is still being cast.
-            temp.CurCooldown = from.setAttrUp((int)UnitStateStandard.技能CD, temp.Cooldown + temp.ReleaseTime + temp.comboInterval);
+            skill.CurCooldown = from.setAttrUp((int)UnitStateStandard.技能CD, skill.Cooldown + skill.ReleaseTime + skill.comboInterval);
         }
 
-        temp.CurReleaseTime = from.setAttrUp((int)UnitStateStandard.释放时间, temp.ReleaseTime);
-        skillList.Add(temp);
-        return temp;
+        skill.CurReleaseTime = from.setAttrUp((int)UnitStateStandard.释放时间, skill.ReleaseTime);
+        skillList.Add(skill);
+        return skill;
     }
 
     /// <summary>
@@ -579,8 +579,8 @@ public class BattleSystemQuick : MonoBehaviour
             BattleSkill s = new BattleSkill(rs);
             // Opening cooldowns are the full cooldown divided by 1.5 to 2.5, so each skill first
             // becomes ready after 40% to 67% of its cooldown.
-            float temp = Random.Range(1.5f, 2.5f);
-            float cd = s.Cooldown / temp;
+            float divisor = Random.Range(1.5f, 2.5f);
+            float cd = s.Cooldown / divisor;
             cd = playerUnit.setAttrUp((int)UnitStateStandard.初始CD, cd);
             s.CurCooldown = cd;
             _playerSkillList.Add(s);
@@ -594,8 +594,8 @@ public class BattleSystemQuick : MonoBehaviour
         {
             if (rs.type == SkillTypes.被动) continue;
             BattleSkill s = new BattleSkill(rs);
-            float temp = Random.Range(1.5f, 2.5f);
-            float cd = s.Cooldown / temp;
+            float divisor = Random.Range(1.5f, 2.5f);
+            float cd = s.Cooldown / divisor;
             cd = enemyUnit.setAttrUp((int)UnitStateStandard.初始CD, cd);
             s.CurCooldown = cd;
             _enemySkillList.Add(s);

@@ -39,8 +39,8 @@ public class Build : BaseUI
     int chanValue = FuMoJs.getChanLiang(4, "yaoShan");
     if (workRoleId > 0)
     {
-      Role temp = Singleton<GlobalDataMgr>.Instance.roleIndex[workRoleId];
-      int chanLi = temp.getChanLiang(4, chanValue);
+      Role elder = Singleton<GlobalDataMgr>.Instance.roleIndex[workRoleId];
+      int chanLi = elder.getChanLiang(4, chanValue);
       Singleton<GlobalDataMgr>.Instance.commonInt["caoYao"] += chanLi;
     }
     else
@@ -52,8 +52,8 @@ public class Build : BaseUI
     chanValue = FuMoJs.getChanLiang(3, "lingKuang");
     if (workRoleId > 0)
     {
-      Role temp = Singleton<GlobalDataMgr>.Instance.roleIndex[workRoleId];
-      int chanLi = temp.getChanLiang(3, chanValue);
+      Role elder = Singleton<GlobalDataMgr>.Instance.roleIndex[workRoleId];
+      int chanLi = elder.getChanLiang(3, chanValue);
       Singleton<GlobalDataMgr>.Instance.commonInt["lingShi"] += chanLi;
     }
     else
@@ -73,8 +73,8 @@ public class Build : BaseUI
         workRoleId = Singleton<GlobalDataMgr>.Instance.commonInt["work6"];
         if (workRoleId > 0)
         {
-          Role temp = Singleton<GlobalDataMgr>.Instance.roleIndex[workRoleId];
-          common["danProgre"] += temp.getChanLiang(6, common["danFang"]);
+          Role elder = Singleton<GlobalDataMgr>.Instance.roleIndex[workRoleId];
+          common["danProgre"] += elder.getChanLiang(6, common["danFang"]);
         }
         else
         {
@@ -112,8 +112,8 @@ public class Build : BaseUI
         workRoleId = Singleton<GlobalDataMgr>.Instance.commonInt["work7"];
         if (workRoleId > 0)
         {
-          Role temp = Singleton<GlobalDataMgr>.Instance.roleIndex[workRoleId];
-          common["qiProgre"] += temp.getChanLiang(7, common["qiFang"]);
+          Role elder = Singleton<GlobalDataMgr>.Instance.roleIndex[workRoleId];
+          common["qiProgre"] += elder.getChanLiang(7, common["qiFang"]);
         }
         else
         {

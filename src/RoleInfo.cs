@@ -368,10 +368,10 @@ public class RoleInfo : BaseUI
   {
     if (rid > 0)
     {
-      Role temp = Singleton<GlobalDataMgr>.Instance.getRole(rid);
-      if (temp != null)
+      Role relative = Singleton<GlobalDataMgr>.Instance.getRole(rid);
+      if (relative != null)
       {
-        foreach (string skill in temp.skills)
+        foreach (string skill in relative.skills)
         {
           skills[skill] = 1;
         }
@@ -461,9 +461,9 @@ public class RoleInfo : BaseUI
     {
       if (Singleton<GlobalDataMgr>.Instance.roleIndex.ContainsKey(rid))
       {
-        Role temp = Singleton<GlobalDataMgr>.Instance.roleIndex[rid];
-        shifu.Find("Text").GetComponent<Text>().text = temp.name;
-        shifu.GetComponent<RelateItem>().role = temp;
+        Role role = Singleton<GlobalDataMgr>.Instance.roleIndex[rid];
+        shifu.Find("Text").GetComponent<Text>().text = role.name;
+        shifu.GetComponent<RelateItem>().role = role;
       }
       else
       {
@@ -612,8 +612,8 @@ public class RoleInfo : BaseUI
     {
       //玩家逐出门派
       r.Relate = r.Relate - 60;
-      Gangs temp = Singleton<GlobalDataMgr>.Instance.gangs[r.SuoShu];
-      temp.quit(r);
+      Gangs gang = Singleton<GlobalDataMgr>.Instance.gangs[r.SuoShu];
+      gang.quit(r);
       string desc = "【" + r.name + "】 不敢相信你的决定，愤然离开";
       Singleton<GlobalUiMgr>.Instance.showEvent(2, desc, false);
       hide();
@@ -637,35 +637,35 @@ public class RoleInfo : BaseUI
   /// </summary>
   public void next(string type = "next")
   {
-    List<Role> temp = Singleton<GlobalDataMgr>.Instance.tempRoleList;
-    int max = temp.Count;
+    List<Role> roles = Singleton<GlobalDataMgr>.Instance.tempRoleList;
+    int max = roles.Count;
     if (max <= 1) return;
     int count = 0;
     Role next = null;
-    foreach (Role tempRole in temp)
+    foreach (Role role in roles)
     {
-      if (r.name == tempRole.name)
+      if (r.name == role.name)
       {
         if (type == "next")
         {
           if (count == max - 1)
           {
-            next = temp[0];
+            next = roles[0];
           }
           else
           {
-            next = temp[count + 1];
+            next = roles[count + 1];
           }
         }
         else
         {
           if (count == 0)
           {
-            next = temp[temp.Count - 1];
+            next = roles[roles.Count - 1];
           }
           else
           {
-            next = temp[count - 1];
+            next = roles[count - 1];
           }
         }
         

@@ -72,12 +72,12 @@ namespace Script.Scene
                 string hisGang = comeFroms[comeFrom];
                 // The chosen sect comes first and the rest keep array order, so choosing 2 gives
                 // 血煞殿, 幻岛, 无忧谷, 幽冥府 and so on.
-                List<string> temp = new List<string>();
-                temp.Add(hisGang);
+                List<string> gangNames = new List<string>();
+                gangNames.Add(hisGang);
                 foreach (string com in comeFroms)
                 {
                     if (com == hisGang) continue;
-                    temp.Add(com);
+                    gangNames.Add(com);
                 }
 
 
@@ -88,7 +88,7 @@ namespace Script.Scene
                     Gangs gang = new Gangs();
                     gang.pupils = new List<int>();
                     gang.id = idx + 1;
-                    gang.name = temp[idx];
+                    gang.name = gangNames[idx];
                     gang.comeFrom = gang.name;
                     Singleton<GlobalDataMgr>.Instance.gangs.Add(gang.id, gang);
                     Role man = new Role();
